@@ -10,6 +10,8 @@ public class Truck : MonoBehaviour {
         CUSTOMIZE,
         BATTLE,
 		IDLE,
+		START,
+		READY,
 		FIGHT,
 		CHANGEDIRECT,
 		AVOID
