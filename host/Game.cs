@@ -45,6 +45,8 @@ public class Game
 
 	public void frame()
 	{
+		// a contact ends when one of the two is gone
+		touching.RemoveAll(p => !p.Key || !p.Value || !p.Key.gameObject.activeInHierarchy || !p.Value.gameObject.activeInHierarchy);
 		foreach (KeyValuePair<Collider, Collider> pair in touching.ToArray())
 		{
 			contact(pair.Key, pair.Value, "Stay");
@@ -137,6 +139,10 @@ public class Game
 		GameObject dragged = hovered;
 		execute<IBeginDragHandler>(dragged, h => h.OnBeginDrag(pointerData()), true);
 		frame();
+		foreach (FBUIEx ui in Engine.allObjects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<FBUIEx>()))
+		{
+			if (ui.canDrop) output.WriteLine("lit " + ui.name);
+		}
 		point(marker);
 		execute<IEndDragHandler>(dragged, h => h.OnEndDrag(pointerData()), true);
 		frame();

@@ -118,8 +118,11 @@ public static class Scenes
 
 		home.drawerAnimator = anim(obj("drawer"), null);
 		home.speaker = obj("speaker");
-		button("speaker_play1", home.speaker.transform, null, home.onClickBgmSpeaker);
-		button("speaker_play2", home.speaker.transform, null, home.onClickSfxSpeaker);
+		for (int i = 1; i <= 2; ++i)
+		{
+			GameObject speaker = button("speaker_play" + i, home.speaker.transform, null, i == 1 ? (UnityAction)home.onClickBgmSpeaker : home.onClickSfxSpeaker);
+			anim(speaker, null).clips.AddRange(new[] { "speaker_anim_button" + i + "_on", "speaker_anim_button" + i + "_off" });
+		}
 
 		home.battleMap = obj("battle_map");
 		Transform map = home.battleMap.transform;

@@ -24,6 +24,8 @@ namespace UnityEngine
 		// the controller: state lengths and the states they go on to (set by the host)
 		public Dictionary<string, float> lengths = new Dictionary<string, float>();
 		public Dictionary<string, string> next = new Dictionary<string, string>();
+		// the controller's states, when the host names them: playing another state does nothing
+		public List<string> clips = new List<string>();
 		Dictionary<int, string> states = new Dictionary<int, string>();
 		Dictionary<int, float> times = new Dictionary<int, float>();
 		Dictionary<string, bool> bools = new Dictionary<string, bool>();
@@ -34,6 +36,7 @@ namespace UnityEngine
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
 			if (layer < 0) layer = 0;
+			if (clips.Count > 0 && !clips.Contains(stateName)) return;
 			states[layer] = stateName;
 			times[layer] = normalizedTime * lengthOf(stateName);
 		}

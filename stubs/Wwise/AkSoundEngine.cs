@@ -15,7 +15,7 @@ public static class AkSoundEngine {
 
 	private const uint AK_INVALID_PLAYING_ID = 0;
 
-	// "event on objectName" for each post, "stop event on objectName" for each stop; the host drains and prints it
+	// "event on objectName" for each post, "stop event on objectName" for each stop of a playing event; the host drains and prints it
 	public static List<string> posted = new List<string>();
 
 	private class Playing {
@@ -48,11 +48,13 @@ public static class AkSoundEngine {
 		if (string.IsNullOrEmpty(in_pszEventName) || in_ActionType != AkActionOnEventType.AkActionOnEventType_Stop)
 			return AKRESULT.AK_Fail;
 		bool all = ReferenceEquals(in_gameObjectID, null);
+		int stopped = 0;
 		foreach (KeyValuePair<GameObject, List<Playing>> entry in playing) {
 			if (all || ReferenceEquals(entry.Key, in_gameObjectID))
-				entry.Value.RemoveAll(p => p.eventName == in_pszEventName);
+				stopped += entry.Value.RemoveAll(p => p.eventName == in_pszEventName);
 		}
-		posted.Add("stop " + in_pszEventName + " on " + (all ? "all objects" : in_gameObjectID.name));
+		if (stopped > 0)
+			posted.Add("stop " + in_pszEventName + " on " + (all ? "all objects" : in_gameObjectID.name));
 		return AKRESULT.AK_Success;
 	}
 
