@@ -221,13 +221,16 @@ public class Game
 	{
 		foreach (GameObject go in Engine.allObjects)
 		{
-			note(go, (go.activeSelf ? "show " : "hide ") + go.name, quiet || !go.transform.parent || go.transform.parent.name != "pool" && go.transform.root.name == "pool");
+			Transform parent = go.transform.parent;
+			// inside the pool only what it hands out
+			note(go, (go.activeSelf ? "show " : "hide ") + go.name, quiet || parent && parent.name != "pool" && go.transform.root.name == "pool");
 			if (!go.activeInHierarchy) continue;
 			foreach (Component c in go.GetComponents<Component>())
 			{
 				if (c is Text) note(c, "text " + go.name + ": " + ((Text)c).text, quiet && ((Text)c).text == "");
 				else if (c is TextMesh) note(c, "text " + go.name + ": " + ((TextMesh)c).text, quiet);
 				else if (c is Animator && ((Animator)c).currentState != null) note(c, "anim " + go.name + ": " + ((Animator)c).currentState, quiet);
+				else if (c is BattleScene) note(c, "battle " + ((BattleScene)c).state, false);
 				else if (c is Truck && ((Truck)c).data != null) note(c, "hp " + go.name + ": " + Mathf.RoundToInt(((Truck)c).data.hp) + "/" + ((Truck)c).data.maxHp, false);
 			}
 		}
