@@ -37,12 +37,7 @@ public class FBGameData {
 
 		string path = userFilePath();
 		if (File.Exists(path)) {
-			try {
-				readClasses(File.ReadAllText(path), true);
-			}
-			catch (Exception e) {
-				Debug.Log("FBGameData: cannot read " + path + ": " + e.Message);
-			}
+			readClasses(File.ReadAllText(path), true);
 		}
 	}
 
@@ -57,8 +52,7 @@ public class FBGameData {
 	public void saveGameDatabase(bool userOnly) {
 		string path = userFilePath();
 		Directory.CreateDirectory(Path.GetDirectoryName(path));
-		string temp = path + ".tmp";
-		using (FileStream stream = File.Create(temp))
+		using (FileStream stream = File.Create(path))
 		using (Utf8JsonWriter w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true })) {
 			w.WriteStartArray();
 			foreach (FBClassData data in classes.Values) {
@@ -68,7 +62,6 @@ public class FBGameData {
 			}
 			w.WriteEndArray();
 		}
-		File.Move(temp, path, true);
 	}
 
 	private static string userFilePath() {
