@@ -168,13 +168,16 @@ public class Game
 		frame();
 	}
 
-	// two objects come into contact (stay until "part"): triggers or collisions, as their colliders are
+	// b comes into contact with a, its body moving there (they stay until "part"): triggers or collisions, as their colliders are
 	public void touch(string a, string b)
 	{
 		Collider ca = get(a).GetComponentInChildren<Collider>(), cb = get(b).GetComponentInChildren<Collider>();
-		touching.Add(new KeyValuePair<Collider, Collider>(ca, cb));
+		Rigidbody body = cb.GetComponentInParent<Rigidbody>();
+		Transform moved = body ? body.transform : cb.transform;
+		moved.position = moved.position + ca.transform.position - cb.transform.position;
 		contact(ca, cb, "Enter");
 		frame();
+		touching.Add(new KeyValuePair<Collider, Collider>(ca, cb));
 	}
 
 	public void part(string a, string b)
