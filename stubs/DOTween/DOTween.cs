@@ -7,8 +7,8 @@ using DG.Tweening.Plugins.Options;
 
 namespace DG.Tweening
 {
-	public enum Ease { Unset, Linear, InSine, OutSine, InQuad, OutQuad }
-	public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+	public enum Ease { Linear, InSine, OutQuad }
+	public enum RotateMode { Fast, FastBeyond360 }
 
 	public class Tween
 	{
@@ -24,8 +24,6 @@ namespace DG.Tweening
 			{
 				case Ease.Linear: return t;
 				case Ease.InSine: return 1 - Mathf.Cos(t * Mathf.PI / 2);
-				case Ease.OutSine: return Mathf.Sin(t * Mathf.PI / 2);
-				case Ease.InQuad: return t * t;
 				default: return t * (2 - t);
 			}
 		}

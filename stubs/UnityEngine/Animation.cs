@@ -95,7 +95,6 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public float duration = 1;
-		public bool loop;
 		float time;
 		public bool isPlaying { get; private set; }
 
@@ -107,7 +106,7 @@ namespace UnityEngine
 		{
 			if (!isPlaying) return;
 			time += dt;
-			if (time >= duration && !loop) isPlaying = false;
+			if (time >= duration) isPlaying = false;
 		}
 	}
 }

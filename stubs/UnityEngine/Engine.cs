@@ -44,7 +44,6 @@ namespace UnityEngine
 			pendingScene = null;
 			activeScene = new Scene("");
 			Time.time = 0;
-			Time.frameCount = 0;
 			DG.Tweening.DOTween.clear();
 		}
 
@@ -111,7 +110,6 @@ namespace UnityEngine
 		{
 			inFrame = true;
 			Time.time += Time.deltaTime;
-			Time.frameCount++;
 			List<MonoBehaviour> list = running();
 			foreach (MonoBehaviour m in list)
 			{
@@ -158,7 +156,6 @@ namespace UnityEngine.SceneManagement
 		string _name;
 		internal Scene(string name) { _name = name; }
 		public string name { get { return _name; } }
-		public bool IsValid() { return _name != null; }
 		public static bool operator ==(Scene a, Scene b) { return a._name == b._name; }
 		public static bool operator !=(Scene a, Scene b) { return a._name != b._name; }
 		public override bool Equals(object o) { return o is Scene && this == (Scene)o; }

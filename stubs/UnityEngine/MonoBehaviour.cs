@@ -71,11 +71,6 @@ namespace UnityEngine
 		{
 			Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
 		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
-		}
 	}
 
 	public class YieldInstruction {}
@@ -89,8 +84,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1 : 0; } }
-		public bool allowSceneActivation = true;
 	}
 
 	// runs an IEnumerator a step a frame; nested IEnumerators run inside it
@@ -146,7 +139,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime = 0.05f;
 		public static float time { get; internal set; }
-		public static int frameCount { get; internal set; }
 	}
 
 	public static class Debug

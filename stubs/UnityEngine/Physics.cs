@@ -13,7 +13,6 @@ namespace UnityEngine
 		public float drag;
 		public Vector3 centerOfMass;
 		public bool freezeRotation;
-		public bool isKinematic;
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{

@@ -73,12 +73,6 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
@@ -99,7 +93,5 @@ namespace UnityEngine
 		{
 			localRotation = localRotation * Quaternion.Euler(x, y, z);
 		}
-
-		public void Rotate(Vector3 euler) { Rotate(euler.x, euler.y, euler.z); }
 	}
 }

@@ -73,7 +73,6 @@ namespace UnityEngine.EventSystems
 	public class PointerEventData : BaseEventData
 	{
 		public GameObject pointerEnter;
-		public GameObject pointerDrag;
 		public RaycastResult pointerCurrentRaycast;
 		public Vector2 scrollDelta;
 	}
