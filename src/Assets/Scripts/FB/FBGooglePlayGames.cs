@@ -101,31 +101,36 @@ public class FBGooglePlayGames {
 
 	// writes the user data's save string to the saved game
 	public void SaveProgress() {
-		string call = "save";
-		if (!checkSignedIn(call))
-			return;
-		if (mUserData == null) {
-			setAnswer(call, "no user data");
-			return;
-		}
-		byte[] data = Encoding.Default.GetBytes(mUserData.ToSaveString());
-		ISavedGameClient client = PlayGamesPlatform.Instance.SavedGame;
-		client.OpenWithAutomaticConflictResolution(SAVED_GAME_NAME, DataSource.ReadCacheOrNetwork,
-			ConflictResolutionStrategy.UseLongestPlaytime, (SavedRequestStatus status, ISavedGameMetadata game) => {
-				if (status != SavedRequestStatus.Success) {
-					setAnswer(call, "open " + status);
-					return;
-				}
-				SavedGameMetadataUpdate update = new SavedGameMetadataUpdate.Builder().Build();
-				client.CommitUpdate(game, update, data, (SavedRequestStatus commitStatus, ISavedGameMetadata saved) => {
-					setAnswer(call, commitStatus == SavedRequestStatus.Success ? "ok" : "write " + commitStatus);
-				});
+		openSavedGame("save", (ISavedGameClient client, ISavedGameMetadata game) => {
+			byte[] data = Encoding.Default.GetBytes(mUserData.ToSaveString());
+			SavedGameMetadataUpdate update = new SavedGameMetadataUpdate.Builder().Build();
+			client.CommitUpdate(game, update, data, (SavedRequestStatus commitStatus, ISavedGameMetadata saved) => {
+				setAnswer("save", commitStatus == SavedRequestStatus.Success ? "ok" : "write " + commitStatus);
 			});
+		});
 	}
 
 	// reads the saved game and merges it into the user data
 	public void LoadFromCloud() {
-		string call = "load";
+		openSavedGame("load", (ISavedGameClient client, ISavedGameMetadata game) => {
+			client.ReadBinaryData(game, (SavedRequestStatus readStatus, byte[] data) => {
+				if (readStatus != SavedRequestStatus.Success) {
+					setAnswer("load", "read " + readStatus);
+					return;
+				}
+				// a new saved game is empty: nothing to merge
+				if (data.Length == 0) {
+					setAnswer("load", "empty");
+					return;
+				}
+				mUserData.MergeWithCloud(data);
+				setAnswer("load", "ok");
+			});
+		});
+	}
+
+	// opens the saved game for the user data, then hands it on
+	private void openSavedGame(string call, Action<ISavedGameClient, ISavedGameMetadata> opened) {
 		if (!checkSignedIn(call))
 			return;
 		if (mUserData == null) {
@@ -139,19 +144,7 @@ public class FBGooglePlayGames {
 					setAnswer(call, "open " + status);
 					return;
 				}
-				client.ReadBinaryData(game, (SavedRequestStatus readStatus, byte[] data) => {
-					if (readStatus != SavedRequestStatus.Success) {
-						setAnswer(call, "read " + readStatus);
-						return;
-					}
-					// a new saved game is empty: nothing to merge
-					if (data.Length == 0) {
-						setAnswer(call, "empty");
-						return;
-					}
-					mUserData.MergeWithCloud(data);
-					setAnswer(call, "ok");
-				});
+				opened(client, game);
 			});
 	}
 
