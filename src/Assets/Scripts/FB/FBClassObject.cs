@@ -35,14 +35,8 @@ public class FBClassObject {
 		return new FBValue(type, 0);
 	}
 
-	// null sets the field back to its default
 	public void setFieldValue(string field, FBValue value) {
-		if (value == null) {
-			fields.Remove(field);
-		}
-		else {
-			fields[field] = value;
-		}
+		fields[field] = value;
 	}
 
 	// an independent copy with the same id (values are immutable, so they are shared)

@@ -6,16 +6,13 @@ using UnityEngine;
 public class FBTextManager {
 	private static FBTextManager _instance;
 
-	// loaded on first use; set it to null to load afresh
+	// loaded on first use
 	public static FBTextManager instance {
 		get {
 			if (_instance == null) {
 				_instance = new FBTextManager();
 			}
 			return _instance;
-		}
-		set {
-			_instance = value;
 		}
 	}
 
