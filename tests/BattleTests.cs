@@ -78,6 +78,33 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void bulbHitsOnceUntilItCoolsDown()
+	{
+		Game game = battle(1, 1, "weapon_part_01", "marker_front");
+		for (int i = 0; i < 2; ++i)
+		{
+			game.touch("weapon_part_01(Clone)", enemyBody);
+			game.part("weapon_part_01(Clone)", enemyBody);
+		}
+		Assert.Equal(50, BattleScene.instance.enemyTruck.data.hp);
+		game.wait(5);
+		game.touch("weapon_part_01(Clone)", enemyBody);
+		Assert.Equal(40, BattleScene.instance.enemyTruck.data.hp);
+	}
+
+	[Fact]
+	public void spinnerHurtsAsLongAsItTouches()
+	{
+		Game game = battle(1, 1, "weapon_part_05", "marker_front");
+		game.touch("weapon_part_05(Clone)", enemyBody);
+		game.wait(1);
+		Assert.InRange(BattleScene.instance.enemyTruck.data.hp, 44, 46);
+		game.part("weapon_part_05(Clone)", enemyBody);
+		game.wait(1);
+		Assert.InRange(BattleScene.instance.enemyTruck.data.hp, 44, 46);
+	}
+
+	[Fact]
 	public void gunBulletsComeFromThePoolAndGoBack()
 	{
 		Game game = battle(1, 1, "weapon_part_04", "marker_top");

@@ -1,3 +1,7 @@
+using System;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine.UI;
 using Xunit;
 
@@ -6,6 +10,15 @@ public class GpgsTests
 	static string text(Game game, string name)
 	{
 		return game.find(name).GetComponent<Text>().text;
+	}
+
+	// the saved game's played time, as the service keeps it
+	static TimeSpan playedTime()
+	{
+		TimeSpan played = TimeSpan.Zero;
+		PlayGamesPlatform.Instance.SavedGame.OpenWithAutomaticConflictResolution("ff2_progress", DataSource.ReadCacheOrNetwork,
+			ConflictResolutionStrategy.UseLongestPlaytime, (status, game) => played = game.TotalTimePlayed);
+		return played;
 	}
 
 	static Game signedIn()
@@ -24,6 +37,10 @@ public class GpgsTests
 		Play.click(game, "btAddGold");
 		Play.click(game, "btSavedGame");
 		Assert.Contains("save: ok", text(game, "txtDebug"));
+		TimeSpan played = playedTime();
+		Assert.True(played > TimeSpan.Zero);
+		Play.click(game, "btSavedGame");
+		Assert.True(playedTime() > played);
 		game.start("TestGPGs");
 		game.wait(0.1f);
 		Assert.Contains("data: level=1;gold=1", text(game, "txtDebug"));

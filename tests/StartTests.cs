@@ -38,5 +38,22 @@ public class StartTests
 		Assert.Contains(hint, FBTextManager.instance.getCurrentTextDictionary().Where(p => p.Key.StartsWith("TXT_HINT")).Select(p => p.Value));
 		game.wait(4);
 		Assert.Equal("Home", game.scene);
+
+		// texts without hints: the load still goes on
+		var texts = FBTextManager.instance.getCurrentTextDictionary();
+		var hints = texts.Where(p => p.Key.StartsWith("TXT_HINT")).ToList();
+		hints.ForEach(p => texts.Remove(p.Key));
+		LoadScene.allHints = null;
+		try
+		{
+			game.start("LoadScene");
+			game.wait(4);
+			Assert.Equal("Home", game.scene);
+		}
+		finally
+		{
+			hints.ForEach(p => texts[p.Key] = p.Value);
+			LoadScene.allHints = null;
+		}
 	}
 }

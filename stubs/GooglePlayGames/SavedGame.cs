@@ -17,13 +17,23 @@ namespace GooglePlayGames.BasicApi.SavedGame {
 	public interface ISavedGameMetadata {
 		bool IsOpen { get; }
 		string Filename { get; }
+		TimeSpan TotalTimePlayed { get; }
 	}
 
 	public struct SavedGameMetadataUpdate {
 
+		internal TimeSpan? playedTime;
+
 		public struct Builder {
+			private TimeSpan? mPlayedTime;
+
+			public Builder WithUpdatedPlayedTime(TimeSpan playedTime) {
+				mPlayedTime = playedTime;
+				return this;
+			}
+
 			public SavedGameMetadataUpdate Build() {
-				return new SavedGameMetadataUpdate();
+				return new SavedGameMetadataUpdate { playedTime = mPlayedTime };
 			}
 		}
 	}
@@ -38,10 +48,12 @@ namespace GooglePlayGames.BasicApi.SavedGame {
 
 		public bool IsOpen { get; internal set; }
 		public string Filename { get; private set; }
+		public TimeSpan TotalTimePlayed { get; private set; }
 
-		internal SavedGameMetadata(string filename, bool isOpen) {
+		internal SavedGameMetadata(string filename, bool isOpen, TimeSpan played) {
 			Filename = filename;
 			IsOpen = isOpen;
+			TotalTimePlayed = played;
 		}
 	}
 
@@ -49,6 +61,7 @@ namespace GooglePlayGames.BasicApi.SavedGame {
 	internal class SavedGameClient : ISavedGameClient {
 
 		private Dictionary<string, byte[]> mFiles = new Dictionary<string, byte[]>();
+		private Dictionary<string, TimeSpan> mPlayed = new Dictionary<string, TimeSpan>();
 		private Func<bool> mSignedIn;
 
 		internal SavedGameClient(Func<bool> signedIn) {
@@ -65,9 +78,11 @@ namespace GooglePlayGames.BasicApi.SavedGame {
 				callback(SavedRequestStatus.BadInputError, null);
 				return;
 			}
-			if (!mFiles.ContainsKey(filename))
+			if (!mFiles.ContainsKey(filename)) {
 				mFiles[filename] = new byte[0];
-			callback(SavedRequestStatus.Success, new SavedGameMetadata(filename, true));
+				mPlayed[filename] = TimeSpan.Zero;
+			}
+			callback(SavedRequestStatus.Success, new SavedGameMetadata(filename, true, mPlayed[filename]));
 		}
 
 		public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedRequestStatus, byte[]> completedCallback) {
@@ -95,8 +110,10 @@ namespace GooglePlayGames.BasicApi.SavedGame {
 				return;
 			}
 			mFiles[game.Filename] = (byte[])updatedBinaryData.Clone();
+			if (updateForMetadata.playedTime.HasValue)
+				mPlayed[game.Filename] = updateForMetadata.playedTime.Value;
 			game.IsOpen = false;
-			callback(SavedRequestStatus.Success, new SavedGameMetadata(game.Filename, false));
+			callback(SavedRequestStatus.Success, new SavedGameMetadata(game.Filename, false, mPlayed[game.Filename]));
 		}
 	}
 }

@@ -70,9 +70,6 @@ namespace UnityEngine
 			return new AnimatorClipInfo[] { new AnimatorClipInfo { clip = clip } };
 		}
 
-		// seconds spent in layer 0's state
-		public float playbackTime { get { float t; return times.TryGetValue(0, out t) ? t : 0; } }
-
 		public void SetBool(string name, bool value) { bools[name] = value; }
 		public bool GetBool(string name) { bool b; return bools.TryGetValue(name, out b) && b; }
 

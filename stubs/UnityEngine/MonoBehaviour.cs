@@ -152,7 +152,7 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static string persistentDataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "FF2");
+		public static string persistentDataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "FF2");
 	}
 
 	public class TextAsset : Object

@@ -254,7 +254,7 @@ public class Truck : MonoBehaviour {
 
 		data.hp += hp;
 
-		if (data.hp < 0)
+		if (data.hp <= 0)
 		{
 			data.hp = 0;
 			var item = FBPoolManager.instance.getPoolObject("effect_explosive_core");

@@ -369,11 +369,6 @@ public class HomeScene : MonoBehaviour {
             
             refreshTruck();
             HighightTruckItem(obj, false);   //取消棱块的高亮
-
-            if (Config.instance.isPlayingSfx)
-            {
-                FBSoundManagerWwise.instance.playEvent("Customization_Release_Obj", obj.gameObject);
-            }
         }
         else if (type == EventTriggerType.PointerEnter)
         {
@@ -411,6 +406,7 @@ public class HomeScene : MonoBehaviour {
             uiAnim.Play("ui_info_exit");
 
             FBPoolManager.instance.returnObjectToPool(uiItemInfo);
+            uiItemInfo = null;
         }
     }
 

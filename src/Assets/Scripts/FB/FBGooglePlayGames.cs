@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Text;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
@@ -21,6 +22,9 @@ public class FBGooglePlayGames {
 	}
 
 	private FFUserData mUserData;
+
+	// the time played since the last save, added to the saved game's at each save
+	private Stopwatch mPlayTime = Stopwatch.StartNew();
 
 	// what the service last answered to each call, in the order of the first call
 	private List<string> mCalls = new List<string>();
@@ -103,7 +107,10 @@ public class FBGooglePlayGames {
 	public void SaveProgress() {
 		openSavedGame("save", (ISavedGameClient client, ISavedGameMetadata game) => {
 			byte[] data = Encoding.Default.GetBytes(mUserData.ToSaveString());
-			SavedGameMetadataUpdate update = new SavedGameMetadataUpdate.Builder().Build();
+			SavedGameMetadataUpdate update = new SavedGameMetadataUpdate.Builder()
+				.WithUpdatedPlayedTime(game.TotalTimePlayed + mPlayTime.Elapsed)
+				.Build();
+			mPlayTime.Restart();
 			client.CommitUpdate(game, update, data, (SavedRequestStatus commitStatus, ISavedGameMetadata saved) => {
 				setAnswer("save", commitStatus == SavedRequestStatus.Success ? "ok" : "write " + commitStatus);
 			});

@@ -33,12 +33,10 @@ public class LoadScene : MonoBehaviour {
 					}
 				}
 
-				if (allHints.Count == 0) {
-					return;
+				if (allHints.Count > 0) {
+					int rndIdx = UnityEngine.Random.Range (0, allHints.Count);
+					hintText.text = allHints [rndIdx];
 				}
-
-				int rndIdx = UnityEngine.Random.Range (0, allHints.Count);
-				hintText.text = allHints [rndIdx];
 
 			}
 			hintTextObj.gameObject.SetActive (true);

@@ -275,7 +275,7 @@ public class TruckItem : MonoBehaviour {
 		}
 
 		if (type == Type.WEAPON_SPINNER) {
-			onCollisionStaySpinner(gameObject, other);
+			onCollisionStaySpinner(other.gameObject, other);
 		}
 	}
 
@@ -409,7 +409,8 @@ public class TruckItem : MonoBehaviour {
 	}
 
 	private bool isAnimationFinished() {
-		return animator.playbackTime <= 0 || (animator.playbackTime >= animator.GetCurrentAnimatorStateInfo(0).length);
+		float time = animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+		return time <= 0 || time >= 1;
 	}
 
 	private bool AnimatorIsPlaying() {
@@ -802,7 +803,7 @@ public class TruckItem : MonoBehaviour {
 	private void updateBulb() {}
 
 	void onCollisionEnterBulb(GameObject obj, Collider other) {
-		if (checkHitOpponent(obj) && !isUsed) {
+		if (!isUsed && checkHitOpponent(obj)) {
 			animator.SetBool("isCollide", true);
 			animator.SetBool("readyToUse", false);
 			Invoke("ResetBulb",interval);
@@ -817,7 +818,7 @@ public class TruckItem : MonoBehaviour {
 	}
 
 	void onCollisionExitBulb(GameObject obj) {
-		if (!checkHitOpponent(obj) && isUsed) {
+		if (!LayerMask.LayerToName(obj.layer).StartsWith("BODY") && isUsed) {
 			returnParticle();
 			if (Config.instance.isPlayingSfx)
 				FBSoundManagerWwise.instance.playEvent("Weapon_Electric_Zap_Idle", gameObject);
@@ -847,7 +848,7 @@ public class TruckItem : MonoBehaviour {
 	}
 
 	void onCollisionExitShit(GameObject obj) {
-		if (!checkHitOpponent(obj)) {
+		if (!LayerMask.LayerToName(obj.layer).StartsWith("BODY")) {
 			returnParticle();
 		}
 	}
@@ -907,6 +908,7 @@ public class TruckItem : MonoBehaviour {
 
 				item.rigidBody.velocity = Vector3.zero;
 				item.rigidBody.AddForce(bullet.transform.forward * force, ForceMode.Impulse);
+				item.forceMagnitude = (force / item.rigidBody.mass) * (force / item.rigidBody.mass);
 				timer = 0;
 				if (type == Type.WEAPON_CRAYON) {
 					if (Config.instance.isPlayingSfx)
