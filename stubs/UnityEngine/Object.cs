@@ -29,8 +29,6 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name; }
 
-		public static Object Instantiate(Object original) { return Instantiate(original, null); }
-
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original, null); }
 
 		// the copy keeps its local position, rotation and scale under the given parent

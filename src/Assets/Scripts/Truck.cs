@@ -94,10 +94,10 @@ public class Truck : MonoBehaviour {
 		particleAngry = null;
 		for (int i = 0; i < data.itemList.Count; ++i)
 		{
-			FBClassObject itemData = (FBClassObject)data.itemList [i];
+			FBClassObject itemData = data.itemList [i];
 			GameObject itemObject = FBPoolManager.instance.getPoolObject(itemData.getFieldValue ("model").stringValue);
 			itemObject.SetActive (true);
-			GameObject itemObject2 = (GameObject)Instantiate (itemObject);
+			GameObject itemObject2 = Instantiate (itemObject);
 			FBPoolManager.instance.returnObjectToPool (itemObject);
 			itemObject = itemObject2;
 
@@ -119,24 +119,24 @@ public class Truck : MonoBehaviour {
 				if (state == State.CUSTOMIZE)
 				{
 
-					Transform[] tempChilds1 = bodyObject.GetComponentsInChildren<Transform>();
+					Transform[] bodyChildren = bodyObject.GetComponentsInChildren<Transform>();
 
-					for (int a = 0; a < tempChilds1.Length; a++)
+					for (int a = 0; a < bodyChildren.Length; a++)
 					{
-						string stemp = tempChilds1[a].name;
+						string markerName = bodyChildren[a].name;
 
-						if (stemp.StartsWith("marker_"))
+						if (markerName.StartsWith("marker_"))
 						{
-							if (stemp.StartsWith("marker_wheel"))
+							if (markerName.StartsWith("marker_wheel"))
 							{
-								stemp = "marker_wheel";
+								markerName = "marker_wheel";
 							}
 
-							GameObject tempObj = tempChilds1[a].gameObject;
+							GameObject markerObject = bodyChildren[a].gameObject;
 
-							FBUIEx drop = FBUtils.addMissingComponent<FBUIEx>(tempObj);
+							FBUIEx drop = FBUtils.addMissingComponent<FBUIEx>(markerObject);
 							
-							drop.dropTag = new string[] { stemp };
+							drop.dropTag = new string[] { markerName };
 						}
 					}
 				}
@@ -362,7 +362,7 @@ public class TruckData
         itemList = new List<FBClassObject>(size);
         itemMarkers = new List<string>(size);
         FBClassData markerData = FBGameData.instance.getClassData("BodyMarker");
-        FBClassData gameData = FBGameData.instance.getClassData("Item");
+        FBClassData itemData = FBGameData.instance.getClassData("Item");
         maxHp = 0;
         atk = 0;
 		wheelSpeed = 0;
@@ -372,7 +372,7 @@ public class TruckData
             int markerId = truckItem.getFieldValue("marker").intValue;
             string markerName = markerData.getObject(markerId).getFieldValue("name").stringValue;
             int itemId = truckItem.getFieldValue("item").intValue;
-            FBClassObject item = gameData.getObject(itemId);
+            FBClassObject item = itemData.getObject(itemId);
             if (markerName == "marker_body") {
                 itemMarkers.Insert(0, markerName);
                 itemList.Insert(0, item);
@@ -402,18 +402,18 @@ public class TruckData
     {
         name = "Enemy " + mapData.getFieldValue("map").intValue.ToString();
         FBClassData markerData = FBGameData.instance.getClassData("BodyMarker");
-        FBClassData gameData = FBGameData.instance.getClassData("Item");
+        FBClassData itemData = FBGameData.instance.getClassData("Item");
         itemList = new List<FBClassObject>();
         itemMarkers = new List<string>();
         atk = 0;
         FBValue val = mapData.getFieldValue("body");
-        FBClassObject item = gameData.getObject(val.intValue);
+        FBClassObject item = itemData.getObject(val.intValue);
         itemMarkers.Add("marker_body");
         itemList.Add(item);
 
-		FBValue val2 = mapData.getFieldValue("wheel");
+		FBValue wheelValue = mapData.getFieldValue("wheel");
 
-		FBClassObject wp = gameData.getObject(val2.intValue);
+		FBClassObject wp = itemData.getObject(wheelValue.intValue);
 
 		itemMarkers.Add("marker_wheel");
 		itemMarkers.Add("marker_wheel2");
@@ -434,7 +434,7 @@ public class TruckData
                 continue;
             }
             val = mapData.getFieldValue("wp" + i);
-            wp = gameData.getObject(val.intValue);
+            wp = itemData.getObject(val.intValue);
             string wpName = wp.getFieldValue("name").stringValue;
 
             if (wpName == "none") {
