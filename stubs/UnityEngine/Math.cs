@@ -103,7 +103,6 @@ namespace UnityEngine
 
 		// the old call, in radians
 		[Obsolete]
-		public static Quaternion EulerAngles(Vector3 e) { return Euler(e * Mathf.Rad2Deg); }
 
 		public Vector3 eulerAngles
 		{

@@ -309,7 +309,7 @@ public class TruckItem : MonoBehaviour {
 		if (type == Type.BODY) {
 			onCollisionEnterBody(collision);
 			foreach (ContactPoint contact in collision.contacts) {
-				TruckItem contactItem = (TruckItem) contact.thisCollider.gameObject.GetComponentInParent<TruckItem>();
+				TruckItem contactItem = contact.thisCollider.gameObject.GetComponentInParent<TruckItem>();
 				if (contactItem.type == Type.GADGET_PUNCH) {
 					contactItem.onCollisionEnterPunch(collision.gameObject);
 				}
@@ -681,7 +681,6 @@ public class TruckItem : MonoBehaviour {
 		if (Vector3.Dot(transform.up, -Vector3.up) >= 0.5) {
 			rigidBody.velocity = Vector3.zero;
 			Quaternion rot = Quaternion.identity;
-			rot  = Quaternion.EulerAngles(new Vector3(0, 0, 0));
 			transform.rotation = Quaternion.Lerp(transform.localRotation, rot, Time.deltaTime * 10);
 		}
 	}
@@ -694,7 +693,7 @@ public class TruckItem : MonoBehaviour {
 		GameObject obj = other.gameObject;
 		if (obj.layer == LayerMask.NameToLayer("Wall")) {
 			FBUtils.log("hit wall");
-			parent.isForward = parent.isForward ? false : true;
+			parent.isForward = !parent.isForward;
 
 			parent.state = Truck.State.CHANGEDIRECT;
 		}
@@ -727,7 +726,6 @@ public class TruckItem : MonoBehaviour {
 				return;
 			}
 			else if (Vector3.Angle(radar.forward,dirToTarget) < bodyViewAngle / 2) {
-				float distToTarget = Vector3.Distance(transform.position,target.position);
 				bodyVisibleTarget = target;
 				return;
 			}
@@ -976,7 +974,6 @@ public class TruckItem : MonoBehaviour {
 
 	private void onCollisionEnterBullet (Collision other) {
 		GameObject obj = other.gameObject;
-		string objLayerName = LayerMask.LayerToName(obj.layer);
 
 		if (type == Type.WEAPON_CAN_BULLET) {
 			bulletHitCount--;
@@ -985,8 +982,6 @@ public class TruckItem : MonoBehaviour {
 			}
 
 			if (checkHitOpponent(obj)) {
-				ContactPoint contact = other.contacts[0];
-
 				if (Config.instance.isPlayingSfx)
 					FBSoundManagerWwise.instance.playEvent("Weapon_Essential_Oil_Bottle_Impact", gameObject);
 
@@ -1004,8 +999,6 @@ public class TruckItem : MonoBehaviour {
 		else
 		if (type == Type.WEAPON_CRAYON_BULLET) {
 			if (checkHitOpponent(obj)) {
-				ContactPoint contact = other.contacts[0];
-
 				PlayCollideParticle("effect_crayon_explosion", other);
 
 				parent.opponent.bodyItem.rigidBody.AddExplosionForce(force, transform.position, radius, upForce, ForceMode.Impulse);
