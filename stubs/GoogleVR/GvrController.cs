@@ -11,14 +11,12 @@ public static class GvrController
 	public static bool ClickButtonDown { get; set; }
 }
 
-public abstract class GvrBasePointer
+public class GvrBasePointer
 {
 	public RaycastResult CurrentRaycastResult { get; set; }
 }
 
-public class GvrLaserPointerImpl : GvrBasePointer {}
-
 public static class GvrPointerManager
 {
-	public static GvrBasePointer Pointer { get; set; } = new GvrLaserPointerImpl();
+	public static GvrBasePointer Pointer { get; set; } = new GvrBasePointer();
 }

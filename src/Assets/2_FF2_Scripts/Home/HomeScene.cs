@@ -33,7 +33,7 @@ public class HomeScene : MonoBehaviour {
 
     public GameObject uiCustomizeMisc;    //these are all the UI that would show after you open the customize drawer
     public Animator drawerAnimator;
-    GameObject btnBack;         //то что ниже - кнопки, чтобы выйти и сбросить модельки
+    GameObject btnBack;         //the buttons to leave and to reset the items
     GameObject btnRest;     
     public GameObject speaker;
     GameObject bgmBtn;
@@ -55,7 +55,7 @@ public class HomeScene : MonoBehaviour {
     bool isHover;
 
     //contents
-    int currenrMap;
+    int currentMap;
 
     [HideInInspector]
     public int chosenMap;
@@ -73,7 +73,7 @@ public class HomeScene : MonoBehaviour {
     #endregion
     #endregion
     #region car info
-    public GameObject uiCarInfo;        //указатель на UI меню, где подгружаются все остальные объекты cat
+    public GameObject uiCarInfo;        //the UI menu that shows the car's values
 
     GameObject uiItemInfo;
 
@@ -97,7 +97,7 @@ public class HomeScene : MonoBehaviour {
 	void Start () {
         initSounds();
 
-        checkBehaviousSpeaker();
+        checkBehaviourSpeaker();
 
         FBUIManager.instance.initSceneInteractiveObjects(gameObject.scene, null);
         FBFade.instance.fadeIn(Config.instance.fadeDuration);
@@ -127,7 +127,6 @@ public class HomeScene : MonoBehaviour {
         //display the name of the collider the pointer is pointing to
         if (colliderName.gameObject.activeInHierarchy)
         {
-            GvrLaserPointerImpl laserPointer = (GvrLaserPointerImpl) GvrPointerManager.Pointer;
             GvrBasePointer basepointer = GvrPointerManager.Pointer;
             RaycastResult r = basepointer.CurrentRaycastResult;
             colliderName.text = r.gameObject ? r.gameObject.name : "no collider";
@@ -265,7 +264,7 @@ public class HomeScene : MonoBehaviour {
                     FBClassObject itemObject = c.getObject("itemId", new FBValue(itemId));
                     toFill.Add(itemObject);
 
-                    break; //一个itemId不能来回展示，所以break，否则的话不写break，可能存在相同itemid不同方位的显示不全    
+                    break; //an itemId is shown only once, even if more than one keyword matches it    
                 }
             }
         }
@@ -317,10 +316,10 @@ public class HomeScene : MonoBehaviour {
             {
                 FBSoundManagerWwise.instance.playEvent("Customization_Drag_Obj", obj.gameObject);
             }
-            updateTruckDroppables(obj);//在attach前全局高亮可选择的棱块
+            updateTruckDroppables(obj);//highlight the markers the item can go on
             AttachObjectToTruck(obj);
             updateTruckDroppables(obj);
-            HighightTruckItem(obj, true);
+            HighlightTruckItem(obj, true);
         }
 		else if (type == EventTriggerType.Drop)
 		{
@@ -343,9 +342,9 @@ public class HomeScene : MonoBehaviour {
             Invoke("removeToolParticle", 5);
 
             CopyTruckDataToTmp(TRUCK_TMP_ID,1);
-            FBGameData.instance.saveGameDatabase(true);//保存到游戏数据库中
-			updateItemsVisibility(true);     //消隐被attach的棱块
-            HighightTruckItem(obj, false);   //取消棱块的高亮
+            FBGameData.instance.saveGameDatabase(true);//save to the game database
+			updateItemsVisibility(true);     //hide the attached items
+            HighlightTruckItem(obj, false);   //remove the highlight
         }
         else if (type == EventTriggerType.Scroll) //roll to switch the page ,from item list to tools...
         {
@@ -368,7 +367,7 @@ public class HomeScene : MonoBehaviour {
             CopyTruckDataToTmp(1,TRUCK_TMP_ID);
             
             refreshTruck();
-            HighightTruckItem(obj, false);   //取消棱块的高亮
+            HighlightTruckItem(obj, false);   //remove the highlight
         }
         else if (type == EventTriggerType.PointerEnter)
         {
@@ -423,14 +422,14 @@ public class HomeScene : MonoBehaviour {
     //when you click on the dragging item,it would be called to check whether the collider can be dropped on
     void updateTruckDroppables(FBUIEx dragObject)
     {
-        //go through all the models of the object and draw the corresponding collider (active)校验是否可以装上
+        //go through all the models of the object and draw the corresponding collider (active) if the item can go on it
         FBUIEx[] uiElements = truck.GetComponentsInChildren<FBUIEx>(true);
         for (int i = 0; i < uiElements.Length; ++i)
         {
             //canDrop are dropped in virtue of children (the Rigidbody must be triggering)
             if (uiElements[i].canDrop)
             {
-                uiElements[i].gameObject.SetActive(dragObject== null? false: dragObject.canDropOn(uiElements[i]) && truck.power >= 0);//用于高亮
+                uiElements[i].gameObject.SetActive(dragObject== null? false: dragObject.canDropOn(uiElements[i]) && truck.power >= 0);//the highlight
             }
         }
     }
@@ -474,7 +473,7 @@ public class HomeScene : MonoBehaviour {
             return;
         }
 
-        //少于2个chip的时候，不能脱装备
+        //with fewer than 2 items there is nothing to remove
 	    if (truck.items.Count < 2)
 	    {
 	        return;
@@ -503,7 +502,7 @@ public class HomeScene : MonoBehaviour {
 
 	    refreshTruck();
 
-        FBGameData.instance.saveGameDatabase(true);//保存到游戏数据库中
+        FBGameData.instance.saveGameDatabase(true);//save to the game database
 	}
 
     void refreshTruck()
@@ -525,27 +524,27 @@ public class HomeScene : MonoBehaviour {
             FBClassData userTruckData = FBGameData.instance.getClassData("UserTruck");
 
             string tag = uiElements[i].dropTag[0];
-            int marker = (int)markerData.getObject("name", new FBValue(tag)).id;
+            int marker = markerData.getObject("name", new FBValue(tag)).id;
 
             int itemId = obj.data.id;
 
-            //获取正在拖动的装备是不是增幅装备
+            //is the dragged item a gadget
             if (itemData.getObject(itemId).getFieldValue("itemId").stringValue.StartsWith("gadget"))
             {
                 List<FBClassObject> gadgets = userTruckData.getObjects("truckId", new FBValue(TRUCK_TMP_ID));
                 foreach (FBClassObject gadget in gadgets)
                 {
                     int item = gadget.getFieldValue("item").intValue;
-                    FBClassObject object_ = itemData.getObject(item);
-                    if (object_.getFieldValue("itemId").stringValue.StartsWith("gadget"))//已经装备了增幅装备，则先去除
+                    FBClassObject itemObject = itemData.getObject(item);
+                    if (itemObject.getFieldValue("itemId").stringValue.StartsWith("gadget"))//a gadget is already on: remove it first
                     {
                         userTruckData.removeObject(gadget.id);
                     }
                 }
             }
-            //再装备拖动的装备
+            //then put the dragged item on
 
-            //select the item which is the same truckid and the same pos ，mark it new values of item id (match the pos) 不匹配则添加新的UserTruck
+            //select the item which is the same truckid and the same pos, mark it new values of item id (match the pos), else add a new UserTruck
             string[] keys = new string[] { "truckId", "marker" };
 	        FBValue[] values = new FBValue[] {new FBValue(TRUCK_TMP_ID), new FBValue((FBDataType)markerData.classDef.id, marker)};
             List<FBClassObject> toChange = userTruckData.getObjects(keys, values);
@@ -566,7 +565,7 @@ public class HomeScene : MonoBehaviour {
     }
 	
 	//copy the items of truck id "idFrom" to truck id "idTo"
-	//先清空idTo的内容，再填充idFrom的内容
+	//idTo is emptied first, then filled from idFrom
 	void CopyTruckDataToTmp(int idFrom, int idTo)
     {
 	    FBClassData userTruck = FBGameData.instance.getClassData("UserTruck");
@@ -596,8 +595,8 @@ public class HomeScene : MonoBehaviour {
 	    }
     }
 
-    //高亮被拖动的棱块
-    void HighightTruckItem(FBUIEx fbuiex,bool hili=true)
+    //highlight the dragged item on the truck
+    void HighlightTruckItem(FBUIEx fbuiex,bool hili=true)
     {
 
         //get item's id and model
@@ -652,11 +651,11 @@ public class HomeScene : MonoBehaviour {
         drawerAnimator.Play("anim_UI_customize_drawer_open 0");
         yield return new WaitForSeconds(1.0f);
 
-        listMap[currenrMap].GetComponent<Animator>().Play("battle_map_Rflip");
+        listMap[currentMap].GetComponent<Animator>().Play("battle_map_Rflip");
 
         //the customizatio  misc is button_back/button_reset/item_info/category/title/item_list.It would zoom out 
         uiCustomizeMisc.transform.localPosition = Vector3.zero;
-        //unity自带的api，对GameObject的局部坐标，旋转，缩放
+        //Unity's own API for the GameObject's local position, rotation and scale
         uiCustomizeMisc.transform.localScale = new Vector3(0f, 1f, 1f);
         uiCustomizeMisc.transform.DOScale(Vector3.one, 0.25f).SetEase(Ease.OutQuad);
 
@@ -685,7 +684,7 @@ public class HomeScene : MonoBehaviour {
         drawerState = DrawerState.CLOSING;
 
         battleMap.SetActive(true);
-        listMap[currenrMap].GetComponent<Animator>().Play("battle_map_Rout");
+        listMap[currentMap].GetComponent<Animator>().Play("battle_map_Rout");
         updateStarsLv();
 
         uiCustomizeMisc.transform.DOScale(new Vector3(0f, 1f, 1f), 0.25f).SetEase(Ease.InSine);
@@ -731,7 +730,7 @@ public class HomeScene : MonoBehaviour {
         }
     }
 
-    //chosenLv일때 시작화면에 별표시
+    //show the chosen level's stars on the start UI
     void displayStarsOnUiStart(int selectLV)
     {
         ui_Start.SetActive(true);
@@ -814,7 +813,7 @@ public class HomeScene : MonoBehaviour {
         if (AnimatorIsPlaying(bgmBtn.GetComponent<Animator>(), "speaker_anim_button1_on"))
         {
             Config.instance.isPlayingBgm = false;
-            bgmBtn.GetComponent<Animator>().Play("speaker_anim_button1_off"); //offf
+            bgmBtn.GetComponent<Animator>().Play("speaker_anim_button1_off"); //off
         }
         else if (AnimatorIsPlaying(bgmBtn.GetComponent<Animator>(), "speaker_anim_button1_off"))//on
         {
@@ -836,7 +835,7 @@ public class HomeScene : MonoBehaviour {
         }
     }
 
-    void checkBehaviousSpeaker()
+    void checkBehaviourSpeaker()
     {
         if (Config.instance.isPlayingSfx)
         {
@@ -865,26 +864,26 @@ public class HomeScene : MonoBehaviour {
         int level = FFGame.instance.unlockedLevel - 1;
         if(level >= 0 && level < 3)
         {
-            currenrMap = 0;
+            currentMap = 0;
         }
         else if(level >= 3 && level < 6)
         {
-            currenrMap = 1;
+            currentMap = 1;
             listMap[0].SetActive(false);
         }
         else if (level >= 6 && level < 9)
         {
-            currenrMap = 2;
+            currentMap = 2;
             listMap[0].SetActive(false);
         }
         else if (level >= 9 && level < 12)
         {
-            currenrMap = 3;
+            currentMap = 3;
             listMap[0].SetActive(false);
         }
         else if(level >= 12)
         {
-            currenrMap = 0;
+            currentMap = 0;
         }
     }
 
@@ -896,13 +895,13 @@ public class HomeScene : MonoBehaviour {
         smallStars = GameObject.Find("ui_small_star");
         int i = 0;
         setCurrentListMap();
-        listMap[currenrMap].SetActive(true);
+        listMap[currentMap].SetActive(true);
         for (int j = 0; j < listMap.Count; j++)
         {
             FBUtils.addMissingComponent<BoxCollider>(listMap[j]).isTrigger = true;
-            (listMap[j].GetComponent<BoxCollider>()).size = new Vector3(10, 0.5f, 7.5f);
+            listMap[j].GetComponent<BoxCollider>().size = new Vector3(10, 0.5f, 7.5f);
             EventTrigger trigger = FBUtils.addMissingComponent<EventTrigger>(listMap[j]);
-            (trigger).triggers.Clear();
+            trigger.triggers.Clear();
 
             /*managing mouse input*/
             EventTrigger.Entry mouseDown = new EventTrigger.Entry();
@@ -944,7 +943,7 @@ public class HomeScene : MonoBehaviour {
                         i++;
                     }
 
-                    if (isLevelUnlocked(((int.Parse(createMapBattle.name)) + 1)))
+                    if (isLevelUnlocked(int.Parse(createMapBattle.name) + 1))
                     {
                         go.GetComponent<Animator>().Play("battle_map_button_active"); //active idle 
 
@@ -973,7 +972,7 @@ public class HomeScene : MonoBehaviour {
         if (isHover)
         {
             //swipe input because google has no mouse scroll wheel for Gear VR Controller's animation
-            //get swiping direction 应该取最深端的方向，如果最浅端在这个方向则判定为不滑动
+            //get swiping direction
             //getting the start positions of the trackpad after pushed down
             if (GvrController.TouchDown)
             {
@@ -983,26 +982,25 @@ public class HomeScene : MonoBehaviour {
             if (GvrController.TouchUp)
             {
 
-                float swipeAmp = 0;
-                swipeAmp = GvrController.TouchPos.x - touchDownPos.x;
+                float swipeAmp = GvrController.TouchPos.x - touchDownPos.x;
                 //swipe left
-                if (swipeAmp >= swipeAmpToChangePage && currenrMap >= 1)
+                if (swipeAmp >= swipeAmpToChangePage && currentMap >= 1)
                 {
-                    listMap[currenrMap].GetComponent<Animator>().Play("battle_map_Rflip");
+                    listMap[currentMap].GetComponent<Animator>().Play("battle_map_Rflip");
                     if (Config.instance.isPlayingSfx)
                     {
-                        FBSoundManagerWwise.instance.playEvent("Battle_Map_Swipe", listMap[currenrMap]);
+                        FBSoundManagerWwise.instance.playEvent("Battle_Map_Swipe", listMap[currentMap]);
                     }
                     StartCoroutine(prevMap());
                 }
                 //swipe right
-                if (swipeAmp <= -swipeAmpToChangePage && currenrMap <= listMap.Count - 2)
+                if (swipeAmp <= -swipeAmpToChangePage && currentMap <= listMap.Count - 2)
                 {
-                    listMap[currenrMap].GetComponent<Animator>().Play("battle_map_Lflip");
+                    listMap[currentMap].GetComponent<Animator>().Play("battle_map_Lflip");
 
                     if (Config.instance.isPlayingSfx)
                     {
-                        FBSoundManagerWwise.instance.playEvent("Battle_Map_Swipe", listMap[currenrMap]);
+                        FBSoundManagerWwise.instance.playEvent("Battle_Map_Swipe", listMap[currentMap]);
                     }
                     StartCoroutine(nextMap());
                 }
@@ -1014,7 +1012,7 @@ public class HomeScene : MonoBehaviour {
     {
         for (int i = 0; i < levelMap.Count; i++)
         {
-            if (isLevelUnlocked((i + 1)))
+            if (isLevelUnlocked(i + 1))
             {
                 levelMap[i].gameObject.SetActive(true);
                 levelMap[i].gameObject.GetComponent<Animator>().Play("battle_map_button_active");
@@ -1044,10 +1042,10 @@ public class HomeScene : MonoBehaviour {
     IEnumerator prevMap()
     {
         yield return new WaitForSeconds(0.15f);
-        listMap[currenrMap].SetActive(false);
-        listMap[currenrMap - 1].SetActive(true);
-        listMap[currenrMap - 1].GetComponent<Animator>().Play("battle_map_Lout");
-        currenrMap--;
+        listMap[currentMap].SetActive(false);
+        listMap[currentMap - 1].SetActive(true);
+        listMap[currentMap - 1].GetComponent<Animator>().Play("battle_map_Lout");
+        currentMap--;
 
         updateStarsLv();
         yield return new WaitForSeconds(1.0f);
@@ -1056,10 +1054,10 @@ public class HomeScene : MonoBehaviour {
     IEnumerator nextMap()
     {
         yield return new WaitForSeconds(0.15f);
-        listMap[currenrMap].SetActive(false);
-        listMap[currenrMap + 1].SetActive(true);
-        listMap[currenrMap + 1].GetComponent<Animator>().Play("battle_map_Rout");
-        currenrMap++;
+        listMap[currentMap].SetActive(false);
+        listMap[currentMap + 1].SetActive(true);
+        listMap[currentMap + 1].GetComponent<Animator>().Play("battle_map_Rout");
+        currentMap++;
 
         updateStarsLv();
         yield return new WaitForSeconds(0.25f);
@@ -1071,7 +1069,6 @@ public class HomeScene : MonoBehaviour {
         if (drawerState ==DrawerState.CLOSED)
         {
             drawerBtn.gameObject.SetActive(false);
-            GvrLaserPointerImpl laserPointer = (GvrLaserPointerImpl)GvrPointerManager.Pointer;
             GvrBasePointer pointer = GvrPointerManager.Pointer;
             RaycastResult rR = pointer.CurrentRaycastResult;
             if (Config.instance.isPlayingSfx)
@@ -1106,7 +1103,6 @@ public class HomeScene : MonoBehaviour {
 
     public void setBhvLvMap()
     {
-        GvrLaserPointerImpl laserPointer = (GvrLaserPointerImpl)GvrPointerManager.Pointer;
         GvrBasePointer pointer = GvrPointerManager.Pointer;
         RaycastResult rR = pointer.CurrentRaycastResult;
     }
