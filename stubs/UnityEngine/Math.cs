@@ -101,9 +101,6 @@ namespace UnityEngine
 		}
 		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 
-		// the old call, in radians
-		[Obsolete]
-
 		public Vector3 eulerAngles
 		{
 			get

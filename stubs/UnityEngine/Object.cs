@@ -29,7 +29,7 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name; }
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original, null); }
+		public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null); }
 
 		// the copy keeps its local position, rotation and scale under the given parent
 		public static T Instantiate<T>(T original, Transform parent) where T : Object
